@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using Code.D.Cleaning.CleanTools;
+using Code.D.Cleaning.UI;
+using Code.D.Player;
+using Code.Game.Gameplay.Player;
+using Code.Game.Gameplay.Player.Factory;
+using Code.Infrastructure.App;
+using Code.Infrastructure.Camera;
+using Code.Infrastructure.Generators;
+using Code.Infrastructure.SceneLoader;
+using Code.Infrastructure.StateMachine;
+using Code.Infrastructure.UI;
+using Code.Infrastructure.Utils;
+using Cysharp.Threading.Tasks;
+using KinematicCharacterController;
+using Reflex.Core;
+using UnityEngine;
+
+namespace Code.Game.TestingLevel
+{
+    [State(typeof(AppStates), typeof(AppStateMachineContext), false)]
+    public class TestingState : BaseState<AppStates, AppStateMachineContext>
+    {
+        public override AppStates MyState { get; }
+
+        public TestingState(AppStateMachineContext context) : base(context)
+        {
+        }
+
+        public override async UniTask EnterState()
+        {
+            Cursor.lockState = CursorLockMode.Locked;
+            Context.AudioService.SetAudioListener(Context.Camera.Camera.GetComponent<AudioListener>());
+            await Context.Camera.SwitchState(CameraMode.Cleaner);
+
+            var panel = await Context.UIFactory.LoadPanel(UIPanelType.Cleaning);
+            var cleaningPanel = (CleaningPanel)panel;
+
+            SingleConfig<PlayerFactorySettings> factoryConfig = new SingleConfig<PlayerFactorySettings>();
+            MultipleConfig<CleanToolConfig> cleanToolsConfigs = new MultipleConfig<CleanToolConfig>();
+
+            await UniTask.WhenAll(factoryConfig.LoadConfig(), cleanToolsConfigs.LoadConfigs());
+
+            PlayerFactory factory = new PlayerFactory(factoryConfig);
+            GameObject player = await factory.CreatePlayer();
+
+            KinematicCharacterMotor playerKinematicCharacterMotor = player.GetComponent<KinematicCharacterMotor>();
+            PlayerMovementController playerMovementController = player.GetComponent<PlayerMovementController>();
+            PlayerEquipment playerEquipment = player.GetComponent<PlayerEquipment>();
+
+            CleanToolConfig[] configs = cleanToolsConfigs.Configs.ToArray();
+            List<CleanTool> cleanTools = new List<CleanTool>();
+
+            foreach (CleanToolConfig config in configs)
+            {
+                if (config.ToolType == CleanToolType.Tryapka)
+                {
+                    cleanTools.Add(new Tryapka(config.DurabilityUsageStep, config.CleanRadius, config.BrushTexture));
+                }
+            }
+        }
+
+        public override async UniTask ExitState()
+        {
+        }
+    }
+}
