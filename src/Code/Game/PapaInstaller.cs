@@ -104,6 +104,7 @@ namespace Code.Game
         {
             var stateMachine = container.Resolve<AppStateMachine>();
             container.Resolve<AppStateMachineContext>().StateMachine = stateMachine;
+            stateMachine.SwitchState(AppStates.TestingState).Forget();
         }
 
         private async UniTask InitializeCamera()

@@ -1,9 +1,11 @@
 using System;
 using Cysharp.Threading.Tasks;
+using Code.D.Cleaning;
 using Code.Game.Gameplay.Player.Factory;
 using R3;
 using Reflex.Attributes;
 using Reflex.Core;
+using Reflex.Enums;
 using Code.Infrastructure.SceneLoader;
 using UnityEngine;
 using IInstaller = Reflex.Core.IInstaller;
@@ -20,6 +22,8 @@ namespace Code.Game.TestingLevel
         public void InstallBindings(ContainerBuilder containerBuilder)
         {
             containerBuilder.RegisterValue(testingLevelData);
+            containerBuilder.RegisterValue(testingLevelData.Cleanables);
+            containerBuilder.RegisterType(typeof(CleaningService), new[] { typeof(ICleaningService) }, Lifetime.Singleton, Resolution.Eager);
 
             _onContainerBuildDisposable = Observable.FromEvent<Container>(h => containerBuilder.OnContainerBuilt += h, h => containerBuilder.OnContainerBuilt -= h)
                 .Subscribe(x => OnContainerBuilt(x).Forget());

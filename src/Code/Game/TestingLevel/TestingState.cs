@@ -8,6 +8,7 @@ using Code.Game.Gameplay.Player.Factory;
 using Code.Infrastructure.App;
 using Code.Infrastructure.Camera;
 using Code.Infrastructure.Generators;
+using Code.Infrastructure.Input;
 using Code.Infrastructure.SceneLoader;
 using Code.Infrastructure.StateMachine;
 using Code.Infrastructure.UI;
@@ -15,6 +16,7 @@ using Code.Infrastructure.Utils;
 using Cysharp.Threading.Tasks;
 using KinematicCharacterController;
 using Reflex.Core;
+using Reflex.Injectors;
 using UnityEngine;
 
 namespace Code.Game.TestingLevel
@@ -59,10 +61,20 @@ namespace Code.Game.TestingLevel
                     cleanTools.Add(new Tryapka(config.DurabilityUsageStep, config.CleanRadius, config.BrushTexture));
                 }
             }
+
+            Context.Camera.StateMachineContext.player = playerKinematicCharacterMotor;
+            Context.InputService.EnableMap(ActionMappings.Player);
+
+            Container levelContainer = await Context.SceneLoader.LoadSceneAsync(SceneId.TestingLevel, builder => builder
+                .RegisterValue(cleanTools)
+                .RegisterValue(factory, new[] { typeof(IPlayerFactory) }));
+
+            GameObjectInjector.InjectRecursive(cleaningPanel.gameObject, levelContainer);
         }
 
         public override async UniTask ExitState()
         {
+            Context.InputService.DisableMap(ActionMappings.Player);
         }
     }
 }

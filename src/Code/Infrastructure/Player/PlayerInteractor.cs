@@ -1,3 +1,4 @@
+using Code.D.Cleaning;
 using Code.D.Cleaning.CleanTools;
 using Code.Infrastructure.Camera;
 using Code.Infrastructure.Input;
@@ -67,11 +68,31 @@ namespace Code.D.Player
         {
             _cameraTransform = cameraStateMachine.Camera.transform;
             _inputService = inputService;
+
+            _inputService.GetAction(ActionMappings.Player, "Interact").performed += TryInteract;
+            _inputService.GetAction(ActionMappings.Player, "Clean").performed += TryClean;
         }
 
 
         void OnDestroy()
         {
+            _inputService.GetAction(ActionMappings.Player, "Interact").performed -= TryInteract;
+            _inputService.GetAction(ActionMappings.Player, "Clean").performed -= TryClean;
+        }
+
+
+        private void TryClean(InputAction.CallbackContext obj)
+        {
+            if (!Physics.Raycast(_cameraTransform.position, _cameraTransform.forward, out var hit, interactionDistance))
+                return;
+
+            if (hit.collider.TryGetComponent(out CleanableSurface cleanableSurface))
+                cleanableSurface.Clean(hit, playerEquipment.CurrentTool.Use(), _cameraTransform);
+            else if (hit.collider.TryGetComponent(out CleanableAsset cleanableAsset))
+            {
+                playerEquipment.CurrentTool.Use();
+                cleanableAsset.Clean();
+            }
         }
 
 

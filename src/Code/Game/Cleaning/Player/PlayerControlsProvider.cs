@@ -27,6 +27,14 @@ namespace Code.Game.Cleaning.Player
         {
             _cameraTransform = cameraStateMachine.Camera.transform;
             _inputService = inputService;
+
+            _inputService.GetAction(ActionMappings.Player, "Move").performed += MovementPerformed;
+            _inputService.GetAction(ActionMappings.Player, "Move").canceled += MovementCancelled;
+            _inputService.GetAction(ActionMappings.Player, "Jump").performed += JumpPerformed;
+            _inputService.GetAction(ActionMappings.Player, "Jump").canceled += JumpCancelled;
+            _inputService.GetAction(ActionMappings.Player, "Crouch").performed += CrouchPerformed;
+            _inputService.GetAction(ActionMappings.Player, "Crouch").canceled += CrouchCancelled;
+            _inputService.GetAction(ActionMappings.Player, "Walk").performed += WalkPerformed;
         }
 
         private void CrouchPerformed(InputAction.CallbackContext obj)
@@ -85,6 +93,13 @@ namespace Code.Game.Cleaning.Player
 
         private void OnDestroy()
         {
+            _inputService.GetAction(ActionMappings.Player, "Move").performed -= MovementPerformed;
+            _inputService.GetAction(ActionMappings.Player, "Move").canceled -= MovementCancelled;
+            _inputService.GetAction(ActionMappings.Player, "Jump").performed -= JumpPerformed;
+            _inputService.GetAction(ActionMappings.Player, "Jump").canceled -= JumpCancelled;
+            _inputService.GetAction(ActionMappings.Player, "Crouch").performed -= CrouchPerformed;
+            _inputService.GetAction(ActionMappings.Player, "Crouch").canceled -= CrouchCancelled;
+            _inputService.GetAction(ActionMappings.Player, "Walk").performed -= WalkPerformed;
         }
     }
 }

@@ -1,0 +1,76 @@
+// The Unity editor's part, and no more: registers the scenes' content (scenes are not written), runs the
+// [InitializeOnLoad] classes, enters play mode from the play-mode start scene with Reflex's part for it, runs frames
+// and plays the input device.
+using System;
+using System.IO;
+using System.Linq;
+using Code.D.Player;
+using Code.Infrastructure.Camera;
+using Code.Infrastructure.Input;
+using Reflex.Core;
+using UnityEditor;
+using UnityEditor.SceneManagement;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    public static class EditorHost
+    {
+        public const int FramesPerInput = 30;
+
+        public static Container Container { get; private set; }
+
+        public static void LoadEditor()
+        {
+            Engine.Start();
+            foreach (var scene in new[] { "Infrastructure/Bootstrap", "Scenes/TestingLevel" })
+                SceneManager.RegisterScene($"Assets/{scene}.unity",
+                    File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Path.GetFileName(scene) + ".json")));
+
+            foreach (var type in typeof(Code.Game.PapaInstaller).Assembly.GetTypes().Where(x => x.IsDefined(typeof(InitializeOnLoadAttribute), false)))
+                type.TypeInitializer?.Invoke(null, null);
+        }
+
+        public static void EnterPlayMode()
+        {
+            var path = AssetDatabase.GetAssetPath(EditorSceneManager.playModeStartScene);
+            SceneManager.LoadSceneAsync(path);
+            Engine.RunFrame();
+
+            var builder = new ContainerBuilder();
+            foreach (var installer in SceneManager.GetSceneByPath(path).GetRootGameObjects().SelectMany(x => x.GetComponentsInChildren<IInstaller>()))
+                installer.InstallBindings(builder);
+            Container = builder.Build();
+            RunFrames(FramesPerInput);
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Engine.RunFrame();
+        }
+
+        // "Action [x [y]]": performs the Player action with its value; a value of zero releases it
+        public static void Input(string line)
+        {
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var values = words.Skip(1).Select(float.Parse).ToArray();
+            var action = Container.Resolve<IInputService>().GetAction(ActionMappings.Player, words[0]);
+
+            if (values.Length > 0 && values.All(x => x == 0f))
+                action.Cancel();
+            else
+                action.Perform(values.Length == 2 ? new Vector2(values[0], values[1]) : values.FirstOrDefault(1f));
+
+            RunFrames(FramesPerInput);
+        }
+
+        public static string Status()
+        {
+            var player = UnityEngine.Object.FindAnyObjectByType<PlayerEquipment>();
+            return $"player {player.transform.position}, camera forward {Container.Resolve<CameraStateMachine>().Camera.transform.forward}, " +
+                   $"{player.CurrentTool.ToolType} dirtiness {player.CurrentTool.CurrentDirtiness.Value:F2}";
+        }
+    }
+}

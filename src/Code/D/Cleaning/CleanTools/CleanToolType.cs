@@ -1,0 +1,7 @@
+namespace Code.D.Cleaning.CleanTools
+{
+    public enum CleanToolType
+    {
+        Tryapka
+    }
+}

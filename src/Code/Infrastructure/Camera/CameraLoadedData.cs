@@ -1,0 +1,7 @@
+namespace Code.Infrastructure.Camera
+{
+    public class CameraLoadedData
+    {
+        public UnityEngine.Camera Camera;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Code.Infrastructure.Camera
+{
+    public enum CameraMode
+    {
+        None,
+        Cleaner
+    }
+}

@@ -1,0 +1,22 @@
+using Cysharp.Threading.Tasks;
+
+namespace Code.Infrastructure.Camera
+{
+    // The camera stays where it is.
+    public class NoneCameraState : CameraState
+    {
+        public NoneCameraState(CameraStateMachineContext context) : base(context)
+        {
+        }
+
+        public override CameraMode MyState => CameraMode.None;
+
+        public override UniTask EnterState() => UniTask.CompletedTask;
+
+        public override UniTask ExitState() => UniTask.CompletedTask;
+
+        public override void Tick()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Code.Infrastructure.Particles
+{
+    public interface IParticleService
+    {
+    }
+
+    public class ParticleService : IParticleService
+    {
+    }
+}

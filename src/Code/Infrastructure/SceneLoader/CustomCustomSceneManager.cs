@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Code.Infrastructure.Configs;
+using Cysharp.Threading.Tasks;
+using Reflex.Core;
+using Reflex.Injectors;
+using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
+
+namespace Code.Infrastructure.SceneLoader
+{
+    public interface ISceneLoader
+    {
+        UniTask<Container> LoadSceneAsync(SceneId sceneId, Action<ContainerBuilder> extraBindings);
+        UniTask UnloadSceneAsync(SceneId sceneId);
+    }
+
+    public interface ICustomSceneManagerInitializer
+    {
+        UniTask LoadConfigs();
+    }
+
+    public interface ISceneContainerManager
+    {
+        Container BuildSceneContainer(Scene scene, Action<ContainerBuilder> extraBindings);
+    }
+
+    public class CustomCustomSceneManager : ISceneLoader, ICustomSceneManagerInitializer, ISceneContainerManager
+    {
+        private readonly IConfigLocator _configLocator;
+        private readonly Container _parentContainer;
+        private readonly Dictionary<SceneId, Container> _sceneContainers = new();
+        private Dictionary<SceneId, string> _scenePaths;
+
+        public CustomCustomSceneManager(IConfigLocator configLocator, Container parentContainer)
+        {
+            _configLocator = configLocator;
+            _parentContainer = parentContainer;
+        }
+
+        public async UniTask LoadConfigs()
+        {
+            var config = await Addressables.LoadAssetAsync<ScenesConfig>(_configLocator.TryGetConfigAssetReference<ScenesConfig>()).ToUniTask();
+            _scenePaths = config.scenes.ToDictionary(x => x.id, x => x.path);
+        }
+
+        public async UniTask<Container> LoadSceneAsync(SceneId sceneId, Action<ContainerBuilder> extraBindings)
+        {
+            await SceneManager.LoadSceneAsync(_scenePaths[sceneId], LoadSceneMode.Additive).ToUniTask();
+            var container = BuildSceneContainer(SceneManager.GetSceneByPath(_scenePaths[sceneId]), extraBindings);
+            _sceneContainers[sceneId] = container;
+            return container;
+        }
+
+        public async UniTask UnloadSceneAsync(SceneId sceneId)
+        {
+            if (!SceneManager.GetSceneByPath(_scenePaths[sceneId]).isLoaded)
+                return;
+
+            if (_sceneContainers.Remove(sceneId, out var container))
+                container.Dispose();
+
+            await SceneManager.UnloadSceneAsync(_scenePaths[sceneId]).ToUniTask();
+        }
+
+        public Container BuildSceneContainer(Scene scene, Action<ContainerBuilder> extraBindings)
+        {
+            var builder = new ContainerBuilder().SetParent(_parentContainer);
+            var roots = scene.GetRootGameObjects();
+
+            foreach (var installer in roots.SelectMany(x => x.GetComponentsInChildren<IInstaller>()))
+                installer.InstallBindings(builder);
+
+            extraBindings(builder);
+            var container = builder.Build();
+
+            foreach (var root in roots)
+                GameObjectInjector.InjectRecursive(root, container);
+
+            return container;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Code.Infrastructure.UI
+{
+    public enum UIPanelType
+    {
+        Cleaning
+    }
+}

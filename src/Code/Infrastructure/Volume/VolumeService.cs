@@ -1,0 +1,10 @@
+namespace Code.Infrastructure.Volume
+{
+    public interface IVolumeService
+    {
+    }
+
+    public class VolumeService : IVolumeService
+    {
+    }
+}

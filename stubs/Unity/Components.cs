@@ -1,0 +1,336 @@
+// Plain stand-in for Unity's built-in components, physics, rendering and audio (UnityEngine, UnityEngine.UI,
+// UnityEngine.Audio, UnityEngine.Rendering, UnityEngine.Rendering.Universal, Unity.Burst). Shaders don't run here.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+    }
+
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera { get; set; }
+    }
+
+    public class AudioListener : Behaviour
+    {
+    }
+
+    public class AudioResource : Object
+    {
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public float spatialBlend { get; set; }
+        public AudioResource resource { get; set; }
+
+        public void Stop()
+        {
+        }
+    }
+
+    public class Collider : Behaviour
+    {
+        internal virtual (Vector3 min, Vector3 max) Box => (transform.position, transform.position);
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        internal override (Vector3 min, Vector3 max) Box
+            => (transform.position + center - size / 2f, transform.position + center + size / 2f);
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Vector2 textureCoord { get; internal set; }
+        public Collider collider { get; internal set; }
+        public Transform transform => collider.transform;
+    }
+
+    public struct LayerMask
+    {
+        private static readonly List<string> Names = new() { "Default" };
+
+        public int value;
+
+        public static implicit operator int(LayerMask mask) => mask.value;
+        public static implicit operator LayerMask(int value) => new() { value = value };
+
+        public static int NameToLayer(string layerName)
+        {
+            if (!Names.Contains(layerName))
+                Names.Add(layerName);
+            return Names.IndexOf(layerName);
+        }
+
+        public static int GetMask(params string[] layerNames) => layerNames.Sum(x => 1 << NameToLayer(x));
+    }
+
+    public static class Physics
+    {
+        // Against the live colliders' boxes: the nearest hit within maxDistance on the masked layers.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = -1)
+        {
+            hitInfo = default;
+            foreach (var collider in GameObject.Live.SelectMany(x => x.components.OfType<Collider>()))
+            {
+                if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0)
+                    continue;
+
+                var (min, max) = collider.Box;
+                float near = 0f, far = hitInfo.collider ? hitInfo.distance : maxDistance;
+                var normal = Vector3.zero;
+                var missed = false;
+                for (int axis = 0; axis < 3 && !missed; axis++)
+                {
+                    var axisNormal = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
+                    if (MathF.Abs(direction[axis]) < 1e-6f)
+                    {
+                        missed = origin[axis] < min[axis] || origin[axis] > max[axis];
+                        continue;
+                    }
+
+                    float t1 = (min[axis] - origin[axis]) / direction[axis], t2 = (max[axis] - origin[axis]) / direction[axis];
+                    if (MathF.Min(t1, t2) > near)
+                    {
+                        near = MathF.Min(t1, t2);
+                        normal = direction[axis] > 0 ? -axisNormal : axisNormal;
+                    }
+
+                    far = MathF.Min(far, MathF.Max(t1, t2));
+                    missed = near > far;
+                }
+
+                if (!missed)
+                    hitInfo = new RaycastHit { point = origin + direction * near, normal = normal, distance = near, collider = collider };
+            }
+
+            return hitInfo.collider;
+        }
+    }
+
+    public class Texture : Object
+    {
+        internal Color color;
+    }
+
+    public class Texture2D : Texture
+    {
+        public static Texture2D whiteTexture { get; } = new() { color = Color.white };
+        public static Texture2D blackTexture { get; } = new() { color = Color.black };
+    }
+
+    public enum RenderTextureFormat
+    {
+        ARGB32
+    }
+
+    public enum TextureFormat
+    {
+        RGBA32
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; }
+        public int height { get; }
+
+        public bool Create() => true;
+
+        public void Release()
+        {
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new() { name = name };
+        public static int PropertyToID(string name) => name.GetHashCode();
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<int, object> _properties = new();
+
+        public Material(Shader shader)
+        {
+        }
+
+        public void SetFloat(int nameID, float value) => _properties[nameID] = value;
+        public void SetVector(int nameID, Vector2 value) => _properties[nameID] = value;
+        public void SetTexture(int nameID, Texture value) => _properties[nameID] = value;
+        public float GetFloat(int nameID) => _properties.TryGetValue(nameID, out var value) ? (float)value : 0f;
+        public Texture GetTexture(int nameID) => _properties.GetValueOrDefault(nameID) as Texture;
+    }
+
+    public class MeshRenderer : Behaviour
+    {
+        private Material _material;
+
+        public Material material => _material ??= new Material(null);
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture dest) => dest.color = source.color;
+
+        // The material's shader would draw here; it cannot run in this stand-in, so the target stays as it was.
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
+        {
+        }
+    }
+
+    public class Mesh : Object
+    {
+        private readonly List<Vector2>[] _uvs = { new(), new(), new(), new() };
+        private List<int[]> _subMeshes = new() { Array.Empty<int>() };
+
+        public Vector3[] vertices { get; set; } = Array.Empty<Vector3>();
+        public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
+        public Rendering.IndexFormat indexFormat { get; set; }
+        public bool isReadable { get; private set; } = true;
+        public int vertexCount => vertices.Length;
+
+        public Vector2[] uv
+        {
+            get => _uvs[0].ToArray();
+            set => _uvs[0] = value.ToList();
+        }
+
+        public Vector2[] uv3 => _uvs[2].ToArray();
+
+        public int[] triangles
+        {
+            get => _subMeshes.SelectMany(x => x).ToArray();
+            set => _subMeshes = new() { value };
+        }
+
+        public int subMeshCount
+        {
+            get => _subMeshes.Count;
+            set => _subMeshes = Enumerable.Range(0, value).Select(i => i < _subMeshes.Count ? _subMeshes[i] : Array.Empty<int>()).ToList();
+        }
+
+        public int[] GetTriangles(int submesh) => _subMeshes[submesh];
+        public void SetTriangles(List<int> triangles, int submesh) => _subMeshes[submesh] = triangles.ToArray();
+        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
+        public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
+        public void SetUVs(int channel, List<Vector2> uvs) => _uvs[channel] = uvs.ToList();
+        public void UploadMeshData(bool markNoLongerReadable) => isReadable = !markNoLongerReadable;
+
+        public void Clear()
+        {
+            vertices = normals = Array.Empty<Vector3>();
+            foreach (var channel in _uvs)
+                channel.Clear();
+            _subMeshes = new() { Array.Empty<int>() };
+        }
+
+        public void RecalculateBounds()
+        {
+        }
+
+        public void RecalculateNormals()
+        {
+        }
+
+        public void RecalculateTangents()
+        {
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Image : Behaviour
+    {
+        public Color color { get; set; }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat
+    {
+        UInt16,
+        UInt32
+    }
+
+    public struct AsyncGPUReadbackRequest
+    {
+        internal Task<byte[]> task;
+
+        public bool hasError => !task.IsCompletedSuccessfully;
+
+        public T[] GetData<T>() where T : struct => MemoryMarshal.Cast<byte, T>(task.Result).ToArray();
+    }
+
+    public static class AsyncGPUReadback
+    {
+        // Hands back the texture's bytes (RGBA32) on the next frame.
+        public static AsyncGPUReadbackRequest Request(RenderTexture src, int mipIndex, TextureFormat dstFormat)
+        {
+            var pixel = new[] { src.color.r, src.color.g, src.color.b, src.color.a }.Select(x => (byte)(x * 255)).ToArray();
+            return new AsyncGPUReadbackRequest
+            {
+                task = Engine.NextFrame(() => Enumerable.Repeat(pixel, src.width * src.height).SelectMany(x => x).ToArray())
+            };
+        }
+    }
+}
+
+namespace UnityEngine.Rendering.Universal
+{
+    public class UniversalAdditionalCameraData : MonoBehaviour
+    {
+        public bool renderPostProcessing { get; set; }
+    }
+
+    public static class CameraExtensions
+    {
+        public static UniversalAdditionalCameraData GetUniversalAdditionalCameraData(this Camera camera)
+            => camera.GetComponent<UniversalAdditionalCameraData>() ?? camera.gameObject.AddComponent<UniversalAdditionalCameraData>();
+    }
+}
+
+namespace Unity.Burst
+{
+    public class BurstDiscardAttribute : System.Attribute
+    {
+    }
+}
