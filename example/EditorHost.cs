@@ -1,6 +1,5 @@
-// The Unity editor's part, and no more: registers the scenes' content (scenes are not written), runs the
-// [InitializeOnLoad] classes, enters play mode from the play-mode start scene with Reflex's part for it, runs frames
-// and plays the input device.
+// The Unity editor's part and no more: holds the scenes' content, runs the [InitializeOnLoad] classes, enters play
+// mode from the start scene with Reflex's part for it, runs frames and plays the input device.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,32 +16,29 @@ namespace Example
 {
     public static class EditorHost
     {
-        public const int FramesPerInput = 30;
-
         public static Container Container { get; private set; }
 
-        public static void LoadEditor()
+        public static void LoadEditor(params string[] scenes)
         {
             Engine.Start();
-            foreach (var scene in new[] { "Infrastructure/Bootstrap", "Scenes/TestingLevel" })
-                SceneManager.RegisterScene($"Assets/{scene}.unity",
-                    File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Path.GetFileName(scene) + ".json")));
+            foreach (var scene in scenes)
+                SceneManager.RegisterScene($"Assets/{scene}.unity", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Path.GetFileName(scene) + ".json")));
 
             foreach (var type in typeof(Code.Game.PapaInstaller).Assembly.GetTypes().Where(x => x.IsDefined(typeof(InitializeOnLoadAttribute), false)))
-                type.TypeInitializer?.Invoke(null, null);
+                type.TypeInitializer.Invoke(null, null);
         }
 
         public static void EnterPlayMode()
         {
-            var path = AssetDatabase.GetAssetPath(EditorSceneManager.playModeStartScene);
-            SceneManager.LoadSceneAsync(path);
+            var scene = SceneManager.GetSceneByPath(AssetDatabase.GetAssetPath(EditorSceneManager.playModeStartScene));
+            SceneManager.LoadSceneAsync(scene.path);
             Engine.RunFrame();
 
             var builder = new ContainerBuilder();
-            foreach (var installer in SceneManager.GetSceneByPath(path).GetRootGameObjects().SelectMany(x => x.GetComponentsInChildren<IInstaller>()))
+            foreach (var installer in scene.GetRootGameObjects().SelectMany(x => x.GetComponentsInChildren<IInstaller>()))
                 installer.InstallBindings(builder);
             Container = builder.Build();
-            RunFrames(FramesPerInput);
+            RunFrames(30);
         }
 
         public static void RunFrames(int count)
@@ -51,7 +47,7 @@ namespace Example
                 Engine.RunFrame();
         }
 
-        // "Action [x [y]]": performs the Player action with its value; a value of zero releases it
+        // "Action [x [y]]" performs a Player action with its value (1 for a button), then 30 frames run; zero releases it
         public static void Input(string line)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -62,8 +58,7 @@ namespace Example
                 action.Cancel();
             else
                 action.Perform(values.Length == 2 ? new Vector2(values[0], values[1]) : values.FirstOrDefault(1f));
-
-            RunFrames(FramesPerInput);
+            RunFrames(30);
         }
 
         public static string Status()

@@ -1,23 +1,20 @@
 using System;
 using Example;
 
-EditorHost.LoadEditor();
+EditorHost.LoadEditor("Infrastructure/Bootstrap", "Scenes/TestingLevel");
 EditorHost.EnterPlayMode();
 Console.WriteLine(EditorHost.Status());
 
 string line;
 while ((line = Console.ReadLine()) != null)
 {
-    if (string.IsNullOrWhiteSpace(line))
-        continue;
-
     try
     {
         EditorHost.Input(line);
         Console.WriteLine(EditorHost.Status());
     }
-    catch (Exception e) when (e is InvalidOperationException or FormatException)
+    catch (Exception e) when (e is InvalidOperationException or FormatException or IndexOutOfRangeException)
     {
-        Console.WriteLine($"Unknown input '{line}': type an action (Move, Look, Jump, Crouch, Walk, Interact, Clean) and its value");
+        Console.WriteLine("Type a Player action (Move, Look, Jump, Crouch, Walk, Interact, Clean) and its value, e.g. Move 0 1");
     }
 }

@@ -1,6 +1,5 @@
-// Plain stand-in for Unity's asset side: Addressables (UnityEngine.AddressableAssets, UnityEngine.ResourceManagement),
-// prefabs and scenes (UnityEngine.SceneManagement) and the editor (UnityEditor). An address is a path under Assets/
-// without its extension; a prefab or scene is JSON: {"name", "position", "layer", "tag", "components": [...], "children": [...]}.
+// Plain stand-in for Unity's assets: Addressables (an address is a path under Assets/ without its extension), prefabs
+// and scene objects as JSON {"name", "position", "layer", "components", "children"}, scenes and the editor.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,24 +18,27 @@ namespace UnityEngine
     {
         private static readonly JsonSerializerOptions Options = new() { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
 
+        // A missing asset (art the project lacks) is a blank placeholder.
         public static object Load(string address, Type type)
         {
-            var folder = Path.Combine(AppContext.BaseDirectory, "Assets", Path.GetDirectoryName(address) ?? "");
-            var file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(address) + ".*").SingleOrDefault() : null;
+            var root = Path.Combine(AppContext.BaseDirectory, "Assets");
+            var file = Directory.GetFiles(root, "*", SearchOption.AllDirectories).SingleOrDefault(x => Path.ChangeExtension(x, null) == Path.Combine(root, address));
             if (file == null)
-                return Activator.CreateInstance(type) is Object placeholder ? Named(placeholder, address) : null;
-
-            var text = File.ReadAllText(file);
+                return Named((Object)Activator.CreateInstance(type), address);
             if (type == typeof(InputActionAsset))
-                return Named(InputActionAsset.FromJson(text), address);
+                return Named(InputActionAsset.FromJson(File.ReadAllText(file)), address);
 
-            var json = JsonDocument.Parse(text).RootElement;
+            var json = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
             if (type == typeof(GameObject))
-                return new GameObject(json.GetProperty("name").GetString(), false) { prefab = json };
+            {
+                var prefab = new GameObject(json.GetProperty("name").GetString()) { prefab = json };
+                GameObject.Live.Remove(prefab);
+                return prefab;
+            }
 
             var asset = (Object)Activator.CreateInstance(type);
             Populate(asset, json, null);
-            return Named(asset, Path.GetFileNameWithoutExtension(file));
+            return Named(asset, address);
         }
 
         private static Object Named(Object asset, string name)
@@ -45,12 +47,12 @@ namespace UnityEngine
             return asset;
         }
 
+        // Builds the whole object first, then wakes its components.
         public static GameObject Instantiate(JsonElement json, Transform parent)
         {
             var awakening = new List<Component>();
             var root = Build(json, parent, awakening);
-            foreach (var component in awakening)
-                Engine.Call(component, "Awake");
+            awakening.ForEach(x => Engine.Call(x, "Awake"));
             return root;
         }
 
@@ -62,10 +64,8 @@ namespace UnityEngine
                 gameObject.transform.position = position.Deserialize<Vector3>(Options);
             if (json.TryGetProperty("layer", out var layer))
                 gameObject.layer = LayerMask.NameToLayer(layer.GetString());
-            if (json.TryGetProperty("tag", out var tag))
-                gameObject.tag = tag.GetString();
 
-            var components = json.TryGetProperty("components", out var list) ? list.EnumerateArray().ToArray() : Array.Empty<JsonElement>();
+            var components = json.GetProperty("components").EnumerateArray().ToArray();
             var added = components.Select(x => gameObject.AddUnawakened(FindType(x.GetProperty("type").GetString()))).ToArray();
             for (int i = 0; i < added.Length; i++)
                 Populate(added[i], components[i], gameObject);
@@ -77,28 +77,21 @@ namespace UnityEngine
             return gameObject;
         }
 
-        // Sets public and [SerializeField] fields from the JSON's same-named properties.
+        // Public and [SerializeField] fields from the same-named properties; a Component field names a component of the object.
         private static void Populate(Object target, JsonElement json, GameObject owner)
         {
             foreach (var property in json.EnumerateObject())
             {
-                var field = FindField(target.GetType(), property.Name);
-                field?.SetValue(target, Convert(property.Value, field.FieldType, owner));
+                FieldInfo field = null;
+                for (var type = target.GetType(); field == null && type != null; type = type.BaseType)
+                    field = type.GetField(property.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+
+                var fieldType = field?.FieldType;
+                field?.SetValue(target, typeof(Component).IsAssignableFrom(fieldType) ? owner.GetComponent(FindType(property.Value.GetString()))
+                    : typeof(Object).IsAssignableFrom(fieldType) ? Load(property.Value.GetString(), fieldType)
+                    : fieldType == typeof(AssetReference) ? new AssetReference(property.Value.GetString())
+                    : property.Value.Deserialize(fieldType, Options));
             }
-        }
-
-        private static FieldInfo FindField(Type type, string name)
-            => type == null ? null : type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) ?? FindField(type.BaseType, name);
-
-        private static object Convert(JsonElement value, Type type, GameObject owner)
-        {
-            if (typeof(Component).IsAssignableFrom(type))
-                return owner.GetComponent(FindType(value.GetString()));
-            if (typeof(Object).IsAssignableFrom(type))
-                return Load(value.GetString(), type);
-            if (type == typeof(AssetReference))
-                return new AssetReference(value.GetString());
-            return value.Deserialize(type, Options);
         }
 
         private static Type FindType(string fullName)
@@ -124,26 +117,20 @@ namespace UnityEngine.AddressableAssets
         public object RuntimeKey { get; }
     }
 
+    // Loads complete on a later frame, never at once.
     public static class Addressables
     {
-        // Loads complete on a later frame, never at once.
-        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key)
+        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key) => new()
         {
-            var address = (string)(key is AssetReference reference ? reference.RuntimeKey : key);
-            return new AsyncOperationHandle<TObject> { Task = Engine.NextFrame(() => (TObject)Prefabs.Load(address, typeof(TObject))) };
-        }
+            Task = Engine.NextFrame(() => (TObject)Prefabs.Load((string)((key as AssetReference)?.RuntimeKey ?? key), typeof(TObject)))
+        };
 
         // A label is a folder under Assets/: every asset in it.
-        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback)
+        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback) => new()
         {
-            var folder = Path.Combine(AppContext.BaseDirectory, "Assets", (string)key);
-            return new AsyncOperationHandle<IList<TObject>>
-            {
-                Task = Engine.NextFrame<IList<TObject>>(() => Directory.GetFiles(folder).Order()
-                    .Select(x => (TObject)Prefabs.Load(Path.Combine((string)key, Path.GetFileNameWithoutExtension(x)), typeof(TObject)))
-                    .ToList())
-            };
-        }
+            Task = Engine.NextFrame<IList<TObject>>(() => Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Assets", (string)key)).Order()
+                .Select(x => (TObject)Prefabs.Load(Path.Combine((string)key, Path.GetFileNameWithoutExtension(x)), typeof(TObject))).ToList())
+        };
 
         public static void Release<TObject>(TObject obj)
         {
@@ -177,7 +164,7 @@ namespace UnityEngine.SceneManagement
         internal static readonly Dictionary<string, string> registered = new();
         internal static readonly Dictionary<string, List<GameObject>> loaded = new();
 
-        // The host's part: a scene's content (a JSON list of objects), as the editor would hold it.
+        // The host's part: a scene's content, a JSON list of objects, as the editor holds it.
         public static void RegisterScene(string path, string json) => registered[path] = json;
 
         public static Scene GetSceneByPath(string scenePath) => new() { path = scenePath };
@@ -194,7 +181,7 @@ namespace UnityEngine.SceneManagement
             {
                 loaded.Remove(sceneName, out var roots);
                 roots.ForEach(Object.Destroy);
-                return true;
+                return roots;
             })
         };
     }
@@ -234,7 +221,7 @@ namespace UnityEditor
 
     public static class Unwrapping
     {
-        // Lightmap UVs are baked by the editor; nothing to bake here.
+        // Lightmap UVs are the editor's bake; nothing to bake here.
         public static void GenerateSecondaryUVSet(UnityEngine.Mesh src)
         {
         }

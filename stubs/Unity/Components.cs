@@ -1,9 +1,7 @@
-// Plain stand-in for Unity's built-in components, physics, rendering and audio (UnityEngine, UnityEngine.UI,
-// UnityEngine.Audio, UnityEngine.Rendering, UnityEngine.Rendering.Universal, Unity.Burst). Shaders don't run here.
+// Plain stand-in for Unity's built-in components, physics, rendering (no shader runs here) and audio.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -56,11 +54,11 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Vector2 textureCoord { get; internal set; }
-        public Collider collider { get; internal set; }
+        public Vector3 point;
+        public Vector3 normal;
+        public float distance;
+        public Vector2 textureCoord;
+        public Collider collider;
         public Transform transform => collider.transform;
     }
 
@@ -297,20 +295,17 @@ namespace UnityEngine.Rendering
 
         public bool hasError => !task.IsCompletedSuccessfully;
 
-        public T[] GetData<T>() where T : struct => MemoryMarshal.Cast<byte, T>(task.Result).ToArray();
+        public byte[] GetData<T>() => task.Result;
     }
 
     public static class AsyncGPUReadback
     {
         // Hands back the texture's bytes (RGBA32) on the next frame.
-        public static AsyncGPUReadbackRequest Request(RenderTexture src, int mipIndex, TextureFormat dstFormat)
+        public static AsyncGPUReadbackRequest Request(RenderTexture src, int mipIndex, TextureFormat dstFormat) => new()
         {
-            var pixel = new[] { src.color.r, src.color.g, src.color.b, src.color.a }.Select(x => (byte)(x * 255)).ToArray();
-            return new AsyncGPUReadbackRequest
-            {
-                task = Engine.NextFrame(() => Enumerable.Repeat(pixel, src.width * src.height).SelectMany(x => x).ToArray())
-            };
-        }
+            task = Engine.NextFrame(() => Enumerable.Repeat(new[] { src.color.r, src.color.g, src.color.b, src.color.a }, src.width * src.height)
+                .SelectMany(x => x).Select(x => (byte)(x * 255)).ToArray())
+        };
     }
 }
 

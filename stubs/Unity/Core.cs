@@ -18,8 +18,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
 
-        public static T Instantiate<T>(T original, Transform parent = null) where T : Object
-            => (T)(Object)Prefabs.Instantiate(((GameObject)(Object)original).prefab, parent);
+        public static GameObject Instantiate(GameObject original, Transform parent = null) => Prefabs.Instantiate(original.prefab, parent);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -58,28 +57,20 @@ namespace UnityEngine
         internal System.Text.Json.JsonElement prefab;
         internal int staticFlags;
 
-        public GameObject(string name = "GameObject") : this(name, true)
-        {
-        }
-
-        internal GameObject(string name, bool live)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform { gameObject = this };
-            if (live)
-                Live.Add(this);
+            Live.Add(this);
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public string tag { get; set; }
         public int layer { get; set; }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            var component = AddUnawakened(type);
+            var component = (T)AddUnawakened(typeof(T));
             Engine.Call(component, "Awake");
             return component;
         }
@@ -106,7 +97,7 @@ namespace UnityEngine
 
         public Vector3 position { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
-        public Transform parent { get; private set; }
+        private Transform _parent;
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
 
@@ -114,8 +105,8 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent)
         {
-            parent?.children.Remove(this);
-            parent = newParent;
+            _parent?.children.Remove(this);
+            _parent = newParent;
             newParent?.children.Add(this);
         }
     }
@@ -159,8 +150,8 @@ namespace UnityEngine
 
     public class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
+        public string fileName;
+        public string menuName;
     }
 
     public enum CursorLockMode
@@ -226,21 +217,7 @@ namespace UnityEngine
         }
 
         internal static Task<T> NextFrame<T>(Func<T> work)
-        {
-            var completion = new TaskCompletionSource<T>();
-            SynchronizationContext.Current.Post(_ =>
-            {
-                try
-                {
-                    completion.SetResult(work());
-                }
-                catch (Exception e)
-                {
-                    completion.SetException(e);
-                }
-            }, null);
-            return completion.Task;
-        }
+            => Task.Factory.StartNew(work, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 
         internal static void Call(Component component, string method)
         {

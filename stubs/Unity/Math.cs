@@ -17,9 +17,7 @@ namespace UnityEngine
         public static Vector2 zero => default;
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
-        public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-        public override string ToString() => $"({x:F2}, {y:F2})";
-    }
+        public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);    }
 
     public struct Vector3
     {
@@ -138,8 +136,6 @@ namespace UnityEngine
             return new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t,
                 from.a + (to.a - from.a) * t);
         }
-
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public static class Mathf

@@ -1,4 +1,4 @@
-// Plain stand-in for Unity's object pool (UnityEngine.Pool).
+// Plain stand-in for Unity's object pool (UnityEngine.Pool): it keeps every released element.
 using System;
 using System.Collections.Generic;
 
@@ -14,35 +14,21 @@ namespace UnityEngine.Pool
     {
         private readonly Stack<T> _inactive = new();
         private readonly Func<T> _createFunc;
-        private readonly Action<T> _actionOnGet;
         private readonly Action<T> _actionOnRelease;
-        private readonly Action<T> _actionOnDestroy;
-        private readonly int _maxSize;
 
-        public ObjectPool(Func<T> createFunc, Action<T> actionOnGet = null, Action<T> actionOnRelease = null,
-            Action<T> actionOnDestroy = null, bool collectionCheck = true, int defaultCapacity = 10, int maxSize = 10000)
+        public ObjectPool(Func<T> createFunc, Action<T> actionOnGet, Action<T> actionOnRelease, Action<T> actionOnDestroy,
+            bool collectionCheck, int defaultCapacity, int maxSize)
         {
             _createFunc = createFunc;
-            _actionOnGet = actionOnGet;
             _actionOnRelease = actionOnRelease;
-            _actionOnDestroy = actionOnDestroy;
-            _maxSize = maxSize;
         }
 
-        public T Get()
-        {
-            var element = _inactive.Count > 0 ? _inactive.Pop() : _createFunc();
-            _actionOnGet?.Invoke(element);
-            return element;
-        }
+        public T Get() => _inactive.Count > 0 ? _inactive.Pop() : _createFunc();
 
         public void Release(T element)
         {
-            _actionOnRelease?.Invoke(element);
-            if (_inactive.Count < _maxSize)
-                _inactive.Push(element);
-            else
-                _actionOnDestroy?.Invoke(element);
+            _actionOnRelease(element);
+            _inactive.Push(element);
         }
     }
 }

@@ -1,16 +1,6 @@
 // Paints the brush into the cleaning mask: black where the brush touches, weaker as the tool gets dirtier
 Shader "Unlit/BrushPainter"
 {
-    Properties
-    {
-        _MainTex ("Texture", 2D) = "black" {}
-        _BrushTex ("Brush", 2D) = "white" {}
-        _DrawPosition ("Draw Position (UV)", Vector) = (0, 0, 0, 0)
-        _DrawRadius ("Draw Radius (UV)", Float) = 0.05
-        _DrawAngleX ("Draw Angle X", Float) = 0
-        _DrawAngleY ("Draw Angle Y", Float) = 1
-        _ToolDirtiness ("Tool Dirtiness", Range(0, 1)) = 0
-    }
     SubShader
     {
         Tags { "RenderType" = "Transparent" }

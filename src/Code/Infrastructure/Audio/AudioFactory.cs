@@ -1,8 +1,7 @@
-using Code.Infrastructure.Configs;
 using Code.Infrastructure.Generators;
+using Code.Infrastructure.Utils;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 
 namespace Code.Infrastructure.Audio
 {
@@ -23,17 +22,8 @@ namespace Code.Infrastructure.Audio
 
     public class AudioFactory : IAudioFactory, IAudioFactoryInitializer
     {
-        private readonly IConfigLocator _configLocator;
-        private AudioFactorySettings _settings;
+        private readonly SingleConfig<AudioFactorySettings> _settings = new();
 
-        public AudioFactory(IConfigLocator configLocator)
-        {
-            _configLocator = configLocator;
-        }
-
-        public async UniTask LoadConfigs()
-        {
-            _settings = await Addressables.LoadAssetAsync<AudioFactorySettings>(_configLocator.TryGetConfigAssetReference<AudioFactorySettings>()).ToUniTask();
-        }
+        public UniTask LoadConfigs() => _settings.LoadConfig();
     }
 }

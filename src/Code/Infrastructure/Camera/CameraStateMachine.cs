@@ -17,6 +17,6 @@ namespace Code.Infrastructure.Camera
 
         public UnityEngine.Camera Camera => StateMachineContext.cameraLoadedData.Camera;
 
-        public void Tick() => ((CameraState)CurrentState)?.Tick();
+        public void Tick() => (CurrentState as CleanerCameraState)?.Tick();
     }
 }

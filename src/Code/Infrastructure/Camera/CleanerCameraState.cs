@@ -1,4 +1,5 @@
 using Code.Infrastructure.Input;
+using Code.Infrastructure.StateMachine;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -6,7 +7,7 @@ using UnityEngine.InputSystem;
 namespace Code.Infrastructure.Camera
 {
     // First person: at the player's eye, turned by the Look action.
-    public class CleanerCameraState : CameraState
+    public class CleanerCameraState : BaseState<CameraMode, CameraStateMachineContext>
     {
         private const float MaxPitch = 89f;
         private const float EyeHeight = .9f;
@@ -39,7 +40,7 @@ namespace Code.Infrastructure.Camera
             _pitch = Mathf.Clamp(_pitch - delta.y, -MaxPitch, MaxPitch);
         }
 
-        public override void Tick()
+        public void Tick()
         {
             if (!Context.player)
                 return;

@@ -1,9 +1,10 @@
+using Code.Infrastructure.StateMachine;
 using Cysharp.Threading.Tasks;
 
 namespace Code.Infrastructure.Camera
 {
     // The camera stays where it is.
-    public class NoneCameraState : CameraState
+    public class NoneCameraState : BaseState<CameraMode, CameraStateMachineContext>
     {
         public NoneCameraState(CameraStateMachineContext context) : base(context)
         {
@@ -14,9 +15,5 @@ namespace Code.Infrastructure.Camera
         public override UniTask EnterState() => UniTask.CompletedTask;
 
         public override UniTask ExitState() => UniTask.CompletedTask;
-
-        public override void Tick()
-        {
-        }
     }
 }

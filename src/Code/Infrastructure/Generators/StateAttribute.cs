@@ -16,4 +16,17 @@ namespace Code.Infrastructure.Generators
         public Type Context { get; }
         public bool Generated { get; }
     }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class StateMachineAttribute : Attribute
+    {
+        public StateMachineAttribute(Type context, Type states)
+        {
+            Context = context;
+            States = states;
+        }
+
+        public Type Context { get; }
+        public Type States { get; }
+    }
 }

@@ -1,8 +1,7 @@
-using Code.Infrastructure.Configs;
 using Code.Infrastructure.Generators;
+using Code.Infrastructure.Utils;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 
 namespace Code.Infrastructure.Particles
 {
@@ -23,17 +22,8 @@ namespace Code.Infrastructure.Particles
 
     public class ParticleLoader : IParticleLoader, IParticleLoaderInitializer
     {
-        private readonly IConfigLocator _configLocator;
-        private ParticleLoaderSettings _settings;
+        private readonly SingleConfig<ParticleLoaderSettings> _settings = new();
 
-        public ParticleLoader(IConfigLocator configLocator)
-        {
-            _configLocator = configLocator;
-        }
-
-        public async UniTask LoadConfigs()
-        {
-            _settings = await Addressables.LoadAssetAsync<ParticleLoaderSettings>(_configLocator.TryGetConfigAssetReference<ParticleLoaderSettings>()).ToUniTask();
-        }
+        public UniTask LoadConfigs() => _settings.LoadConfig();
     }
 }

@@ -31,7 +31,7 @@ namespace Code.Infrastructure.SceneLoader
         private readonly IConfigLocator _configLocator;
         private readonly Container _parentContainer;
         private readonly Dictionary<SceneId, Container> _sceneContainers = new();
-        private Dictionary<SceneId, string> _scenePaths;
+        private string[] _scenePaths;
 
         public CustomCustomSceneManager(IConfigLocator configLocator, Container parentContainer)
         {
@@ -42,26 +42,26 @@ namespace Code.Infrastructure.SceneLoader
         public async UniTask LoadConfigs()
         {
             var config = await Addressables.LoadAssetAsync<ScenesConfig>(_configLocator.TryGetConfigAssetReference<ScenesConfig>()).ToUniTask();
-            _scenePaths = config.scenes.ToDictionary(x => x.id, x => x.path);
+            _scenePaths = config.scenePaths;
         }
 
         public async UniTask<Container> LoadSceneAsync(SceneId sceneId, Action<ContainerBuilder> extraBindings)
         {
-            await SceneManager.LoadSceneAsync(_scenePaths[sceneId], LoadSceneMode.Additive).ToUniTask();
-            var container = BuildSceneContainer(SceneManager.GetSceneByPath(_scenePaths[sceneId]), extraBindings);
+            await SceneManager.LoadSceneAsync(_scenePaths[(int)sceneId], LoadSceneMode.Additive).ToUniTask();
+            var container = BuildSceneContainer(SceneManager.GetSceneByPath(_scenePaths[(int)sceneId]), extraBindings);
             _sceneContainers[sceneId] = container;
             return container;
         }
 
         public async UniTask UnloadSceneAsync(SceneId sceneId)
         {
-            if (!SceneManager.GetSceneByPath(_scenePaths[sceneId]).isLoaded)
+            if (!SceneManager.GetSceneByPath(_scenePaths[(int)sceneId]).isLoaded)
                 return;
 
             if (_sceneContainers.Remove(sceneId, out var container))
                 container.Dispose();
 
-            await SceneManager.UnloadSceneAsync(_scenePaths[sceneId]).ToUniTask();
+            await SceneManager.UnloadSceneAsync(_scenePaths[(int)sceneId]).ToUniTask();
         }
 
         public Container BuildSceneContainer(Scene scene, Action<ContainerBuilder> extraBindings)

@@ -1,4 +1,3 @@
-using System;
 using Code.Infrastructure.Generators;
 using UnityEngine;
 
@@ -8,13 +7,7 @@ namespace Code.Infrastructure.SceneLoader
     [Config("Configs/ScenesConfig", false, false)]
     public class ScenesConfig : ScriptableObject
     {
-        public ScenePath[] scenes;
-    }
-
-    [Serializable]
-    public struct ScenePath
-    {
-        public SceneId id;
-        public string path;
+        // Indexed by SceneId
+        public string[] scenePaths;
     }
 }

@@ -1,8 +1,7 @@
-using Code.Infrastructure.Configs;
 using Code.Infrastructure.Generators;
+using Code.Infrastructure.Utils;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 
 namespace Code.Infrastructure.Volume
 {
@@ -23,17 +22,8 @@ namespace Code.Infrastructure.Volume
 
     public class VolumeFactory : IVolumeFactory, IVolumeFactoryInitializer
     {
-        private readonly IConfigLocator _configLocator;
-        private VolumeFactorySettings _settings;
+        private readonly SingleConfig<VolumeFactorySettings> _settings = new();
 
-        public VolumeFactory(IConfigLocator configLocator)
-        {
-            _configLocator = configLocator;
-        }
-
-        public async UniTask LoadConfigs()
-        {
-            _settings = await Addressables.LoadAssetAsync<VolumeFactorySettings>(_configLocator.TryGetConfigAssetReference<VolumeFactorySettings>()).ToUniTask();
-        }
+        public UniTask LoadConfigs() => _settings.LoadConfig();
     }
 }

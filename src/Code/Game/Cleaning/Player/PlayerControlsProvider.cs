@@ -28,14 +28,16 @@ namespace Code.Game.Cleaning.Player
             _cameraTransform = cameraStateMachine.Camera.transform;
             _inputService = inputService;
 
-            _inputService.GetAction(ActionMappings.Player, "Move").performed += MovementPerformed;
-            _inputService.GetAction(ActionMappings.Player, "Move").canceled += MovementCancelled;
-            _inputService.GetAction(ActionMappings.Player, "Jump").performed += JumpPerformed;
-            _inputService.GetAction(ActionMappings.Player, "Jump").canceled += JumpCancelled;
-            _inputService.GetAction(ActionMappings.Player, "Crouch").performed += CrouchPerformed;
-            _inputService.GetAction(ActionMappings.Player, "Crouch").canceled += CrouchCancelled;
-            _inputService.GetAction(ActionMappings.Player, "Walk").performed += WalkPerformed;
+            PlayerAction("Move").performed += MovementPerformed;
+            PlayerAction("Move").canceled += MovementCancelled;
+            PlayerAction("Jump").performed += JumpPerformed;
+            PlayerAction("Jump").canceled += JumpCancelled;
+            PlayerAction("Crouch").performed += CrouchPerformed;
+            PlayerAction("Crouch").canceled += CrouchCancelled;
+            PlayerAction("Walk").performed += WalkPerformed;
         }
+
+        private InputAction PlayerAction(string actionName) => _inputService.GetAction(ActionMappings.Player, actionName);
 
         private void CrouchPerformed(InputAction.CallbackContext obj)
         {
@@ -93,13 +95,13 @@ namespace Code.Game.Cleaning.Player
 
         private void OnDestroy()
         {
-            _inputService.GetAction(ActionMappings.Player, "Move").performed -= MovementPerformed;
-            _inputService.GetAction(ActionMappings.Player, "Move").canceled -= MovementCancelled;
-            _inputService.GetAction(ActionMappings.Player, "Jump").performed -= JumpPerformed;
-            _inputService.GetAction(ActionMappings.Player, "Jump").canceled -= JumpCancelled;
-            _inputService.GetAction(ActionMappings.Player, "Crouch").performed -= CrouchPerformed;
-            _inputService.GetAction(ActionMappings.Player, "Crouch").canceled -= CrouchCancelled;
-            _inputService.GetAction(ActionMappings.Player, "Walk").performed -= WalkPerformed;
+            PlayerAction("Move").performed -= MovementPerformed;
+            PlayerAction("Move").canceled -= MovementCancelled;
+            PlayerAction("Jump").performed -= JumpPerformed;
+            PlayerAction("Jump").canceled -= JumpCancelled;
+            PlayerAction("Crouch").performed -= CrouchPerformed;
+            PlayerAction("Crouch").canceled -= CrouchCancelled;
+            PlayerAction("Walk").performed -= WalkPerformed;
         }
     }
 }
