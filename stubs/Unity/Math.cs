@@ -49,7 +49,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new(a.x / d, a.y / d, a.z / d);
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -70,45 +69,20 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        private System.Numerics.Quaternion _value;
 
-        public Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public static Quaternion identity => new(0, 0, 0, 1);
+        public static Quaternion identity => new() { _value = System.Numerics.Quaternion.Identity };
 
         // Unity's order: around z, then x, then y (degrees)
         public static Quaternion Euler(float x, float y, float z)
-            => Axis(Vector3.up, y) * Axis(Vector3.right, x) * Axis(Vector3.forward, z);
+            => new() { _value = System.Numerics.Quaternion.CreateFromYawPitchRoll(y * MathF.PI / 180f, x * MathF.PI / 180f, z * MathF.PI / 180f) };
 
-        public static Quaternion Inverse(Quaternion q) => new(-q.x, -q.y, -q.z, q.w);
+        public static Quaternion Inverse(Quaternion rotation) => new() { _value = System.Numerics.Quaternion.Inverse(rotation._value) };
 
-        private static Quaternion Axis(Vector3 axis, float degrees)
+        public static Vector3 operator *(Quaternion rotation, Vector3 point)
         {
-            var half = degrees * MathF.PI / 360f;
-            var s = MathF.Sin(half);
-            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(half));
-        }
-
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new(
-            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-            a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
-            var u = new Vector3(q.x, q.y, q.z);
-            var t = 2f * Vector3.Cross(u, v);
-            return v + q.w * t + Vector3.Cross(u, t);
+            var rotated = System.Numerics.Vector3.Transform(new System.Numerics.Vector3(point.x, point.y, point.z), rotation._value);
+            return new Vector3(rotated.X, rotated.Y, rotated.Z);
         }
     }
 
