@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection.Emit;
 using Code.D.Player;
 using Code.Infrastructure.Camera;
 using Code.Infrastructure.Input;
@@ -24,8 +25,14 @@ namespace Example
             foreach (var scene in scenes)
                 SceneManager.RegisterScene($"Assets/{scene}.unity", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Path.GetFileName(scene) + ".json")));
 
+            // Each editor load runs them afresh, as Unity's domain reload does
             foreach (var type in typeof(Code.Game.PapaInstaller).Assembly.GetTypes().Where(x => x.IsDefined(typeof(InitializeOnLoadAttribute), false)))
-                type.TypeInitializer.Invoke(null, null);
+            {
+                var reload = new DynamicMethod("Reload", null, null, type, true);
+                reload.GetILGenerator().Emit(OpCodes.Call, type.TypeInitializer);
+                reload.GetILGenerator().Emit(OpCodes.Ret);
+                reload.Invoke(null, null);
+            }
         }
 
         public static void EnterPlayMode()

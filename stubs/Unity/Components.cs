@@ -99,12 +99,6 @@ namespace UnityEngine
                 for (int axis = 0; axis < 3 && !missed; axis++)
                 {
                     var axisNormal = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
-                    if (MathF.Abs(direction[axis]) < 1e-6f)
-                    {
-                        missed = origin[axis] < min[axis] || origin[axis] > max[axis];
-                        continue;
-                    }
-
                     float t1 = (min[axis] - origin[axis]) / direction[axis], t2 = (max[axis] - origin[axis]) / direction[axis];
                     if (MathF.Min(t1, t2) > near)
                     {
@@ -147,14 +141,9 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        internal readonly int pixels;
 
-        public int width { get; }
-        public int height { get; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) => pixels = width * height;
 
         public bool Create() => true;
 
@@ -208,22 +197,15 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        private readonly List<Vector2>[] _uvs = { new(), new(), new(), new() };
         private List<int[]> _subMeshes = new() { Array.Empty<int>() };
 
         public Vector3[] vertices { get; set; } = Array.Empty<Vector3>();
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
+        public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
+        public Vector2[] uv3 { get; set; } = Array.Empty<Vector2>();
         public Rendering.IndexFormat indexFormat { get; set; }
         public bool isReadable { get; private set; } = true;
         public int vertexCount => vertices.Length;
-
-        public Vector2[] uv
-        {
-            get => _uvs[0].ToArray();
-            set => _uvs[0] = value.ToList();
-        }
-
-        public Vector2[] uv3 => _uvs[2].ToArray();
 
         public int[] triangles
         {
@@ -234,21 +216,28 @@ namespace UnityEngine
         public int subMeshCount
         {
             get => _subMeshes.Count;
-            set => _subMeshes = Enumerable.Range(0, value).Select(i => i < _subMeshes.Count ? _subMeshes[i] : Array.Empty<int>()).ToList();
+            set => _subMeshes = Enumerable.Repeat(Array.Empty<int>(), value).ToList();
         }
 
         public int[] GetTriangles(int submesh) => _subMeshes[submesh];
         public void SetTriangles(List<int> triangles, int submesh) => _subMeshes[submesh] = triangles.ToArray();
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
-        public void SetUVs(int channel, List<Vector2> uvs) => _uvs[channel] = uvs.ToList();
         public void UploadMeshData(bool markNoLongerReadable) => isReadable = !markNoLongerReadable;
+
+        // Channels 0 (uv) and 2 (uv3) are kept
+        public void SetUVs(int channel, List<Vector2> uvs)
+        {
+            if (channel == 0)
+                uv = uvs.ToArray();
+            else if (channel == 2)
+                uv3 = uvs.ToArray();
+        }
 
         public void Clear()
         {
             vertices = normals = Array.Empty<Vector3>();
-            foreach (var channel in _uvs)
-                channel.Clear();
+            uv = uv3 = Array.Empty<Vector2>();
             _subMeshes = new() { Array.Empty<int>() };
         }
 
@@ -303,7 +292,7 @@ namespace UnityEngine.Rendering
         // Hands back the texture's bytes (RGBA32) on the next frame.
         public static AsyncGPUReadbackRequest Request(RenderTexture src, int mipIndex, TextureFormat dstFormat) => new()
         {
-            task = Engine.NextFrame(() => Enumerable.Repeat(new[] { src.color.r, src.color.g, src.color.b, src.color.a }, src.width * src.height)
+            task = Engine.NextFrame(() => Enumerable.Repeat(new[] { src.color.r, src.color.g, src.color.b, src.color.a }, src.pixels)
                 .SelectMany(x => x).Select(x => (byte)(x * 255)).ToArray())
         };
     }

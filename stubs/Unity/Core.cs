@@ -204,6 +204,7 @@ namespace UnityEngine
         {
             GameObject.Live.Clear();
             SceneManagement.SceneManager.loaded.Clear();
+            SceneManagement.SceneManager.registered.Clear();
             _frames = new Frames();
             SynchronizationContext.SetSynchronizationContext(_frames);
         }
@@ -220,17 +221,7 @@ namespace UnityEngine
             => Task.Factory.StartNew(work, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 
         internal static void Call(Component component, string method)
-        {
-            try
-            {
-                component.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)
-                    ?.Invoke(component, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
-        }
+            => component.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(component, null);
 
         private class Frames : SynchronizationContext
         {
