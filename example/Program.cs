@@ -15,6 +15,6 @@ while ((line = Console.ReadLine()) != null)
     }
     catch (Exception e) when (e is InvalidOperationException or FormatException or IndexOutOfRangeException)
     {
-        Console.WriteLine("Type a Player action (Move, Look, Jump, Crouch, Walk, Interact, Clean) and its value, e.g. Move 0 1");
+        Console.WriteLine("Type a Player action and its value, e.g. Move 0 1");
     }
 }

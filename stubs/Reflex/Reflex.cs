@@ -1,5 +1,4 @@
-// Replacement for the Reflex DI container (Reflex.Core, .Attributes, .Enums, .Injectors): singletons built by
-// constructor injection, then [Inject] fields, properties and methods; a child container falls back to its parent.
+// Replacement for the Reflex DI container: singletons by constructor and [Inject] injection, child containers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,7 @@ using UnityEngine;
 
 namespace Reflex.Attributes
 {
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Method)]
     public class InjectAttribute : Attribute
     {
     }
@@ -140,9 +139,7 @@ namespace Reflex.Injectors
                 foreach (var member in type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                              .Where(x => x.IsDefined(typeof(InjectAttribute))))
                 {
-                    if (member is FieldInfo field)
-                        field.SetValue(obj, container.Resolve(field.FieldType));
-                    else if (member is PropertyInfo property)
+                    if (member is PropertyInfo property)
                         property.SetValue(obj, container.Resolve(property.PropertyType));
                     else if (member is MethodInfo method)
                         method.Invoke(obj, method.GetParameters().Select(x => container.Resolve(x.ParameterType)).ToArray());

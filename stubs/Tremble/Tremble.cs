@@ -2,26 +2,25 @@
 // imported brush entity's component uses.
 using System;
 
-namespace TinyGoose.Tremble
+namespace TinyGoose.Tremble;
+
+[AttributeUsage(AttributeTargets.Class)]
+public class BrushEntityAttribute : Attribute
 {
-    [AttributeUsage(AttributeTargets.Class)]
-    public class BrushEntityAttribute : Attribute
+    public BrushEntityAttribute(string name, string group = null)
     {
-        public BrushEntityAttribute(string name, string group = null)
-        {
-        }
     }
+}
 
-    public interface IOnImportFromMapEntity
-    {
-        void OnImportFromMapEntity(MapBsp mapBsp, BspEntity entity);
-    }
+public interface IOnImportFromMapEntity
+{
+    void OnImportFromMapEntity(MapBsp mapBsp, BspEntity entity);
+}
 
-    public class MapBsp
-    {
-    }
+public class MapBsp
+{
+}
 
-    public class BspEntity
-    {
-    }
+public class BspEntity
+{
 }

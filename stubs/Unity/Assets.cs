@@ -18,17 +18,16 @@ namespace UnityEngine
     {
         private static readonly JsonSerializerOptions Options = new() { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
 
-        // A missing asset (art the project lacks) is a blank placeholder.
+        // An asset the project lacks (art) is a blank placeholder.
         public static object Load(string address, Type type)
         {
             var root = Path.Combine(AppContext.BaseDirectory, "Assets");
             var file = Directory.GetFiles(root, "*", SearchOption.AllDirectories).SingleOrDefault(x => Path.ChangeExtension(x, null) == Path.Combine(root, address));
-            if (file == null)
-                return Named((Object)Activator.CreateInstance(type), address);
+            var text = file == null ? "{}" : File.ReadAllText(file);
             if (type == typeof(InputActionAsset))
-                return Named(InputActionAsset.FromJson(File.ReadAllText(file)), address);
+                return InputActionAsset.FromJson(text);
 
-            var json = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+            var json = JsonDocument.Parse(text).RootElement;
             if (type == typeof(GameObject))
             {
                 var prefab = new GameObject(json.GetProperty("name").GetString()) { prefab = json };
@@ -37,13 +36,8 @@ namespace UnityEngine
             }
 
             var asset = (Object)Activator.CreateInstance(type);
+            asset.name = address;
             Populate(asset, json, null);
-            return Named(asset, address);
-        }
-
-        private static Object Named(Object asset, string name)
-        {
-            asset.name = name;
             return asset;
         }
 
@@ -209,8 +203,7 @@ namespace UnityEditor
     [Flags]
     public enum StaticEditorFlags
     {
-        ContributeGI = 1,
-        BatchingStatic = 4
+        ContributeGI = 1
     }
 
     public static class GameObjectUtility
@@ -221,7 +214,6 @@ namespace UnityEditor
 
     public static class Unwrapping
     {
-        // Lightmap UVs are the editor's bake; nothing to bake here.
         public static void GenerateSecondaryUVSet(UnityEngine.Mesh src)
         {
         }

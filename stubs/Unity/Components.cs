@@ -1,4 +1,4 @@
-// Plain stand-in for Unity's built-in components, physics, rendering (no shader runs here) and audio.
+// Plain stand-in for Unity's built-in components, physics, rendering (no shader runs here), audio and pool.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -309,6 +309,37 @@ namespace UnityEngine.Rendering.Universal
     {
         public static UniversalAdditionalCameraData GetUniversalAdditionalCameraData(this Camera camera)
             => camera.GetComponent<UniversalAdditionalCameraData>() ?? camera.gameObject.AddComponent<UniversalAdditionalCameraData>();
+    }
+}
+
+namespace UnityEngine.Pool
+{
+    public interface IObjectPool<T> where T : class
+    {
+        T Get();
+        void Release(T element);
+    }
+
+    public class ObjectPool<T> : IObjectPool<T> where T : class
+    {
+        private readonly Stack<T> _inactive = new();
+        private readonly Func<T> _createFunc;
+        private readonly Action<T> _actionOnRelease;
+
+        public ObjectPool(Func<T> createFunc, Action<T> actionOnGet, Action<T> actionOnRelease, Action<T> actionOnDestroy,
+            bool collectionCheck, int defaultCapacity, int maxSize)
+        {
+            _createFunc = createFunc;
+            _actionOnRelease = actionOnRelease;
+        }
+
+        public T Get() => _inactive.Count > 0 ? _inactive.Pop() : _createFunc();
+
+        public void Release(T element)
+        {
+            _actionOnRelease(element);
+            _inactive.Push(element);
+        }
     }
 }
 

@@ -1,7 +1,6 @@
-// Plain stand-in for Unity's Input System (UnityEngine.InputSystem): an actions asset read from Unity's .inputactions
-// JSON, maps by name, actions with performed/canceled. The host plays the device through Perform and Cancel.
+// Plain stand-in for Unity's Input System: an actions asset from Unity's .inputactions JSON, maps and actions by name.
+// The host plays the device through Perform and Cancel; an action only fires while its map is enabled.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 
@@ -9,26 +8,22 @@ namespace UnityEngine.InputSystem
 {
     public class InputActionAsset : ScriptableObject
     {
-        private List<InputActionMap> _maps;
+        private InputActionMap[] _maps;
 
-        public static InputActionAsset FromJson(string json) => new()
-        {
-            _maps = JsonDocument.Parse(json).RootElement.GetProperty("maps").EnumerateArray().Select(map => new InputActionMap(
-                map.GetProperty("name").GetString(),
-                map.GetProperty("actions").EnumerateArray().Select(x => x.GetProperty("name").GetString()))).ToList()
-        };
+        public static InputActionAsset FromJson(string json)
+            => new() { _maps = JsonDocument.Parse(json).RootElement.GetProperty("maps").EnumerateArray().Select(x => new InputActionMap(x)).ToArray() };
 
         public InputActionMap FindActionMap(string nameOrId) => _maps.Single(x => x.name == nameOrId);
     }
 
     public class InputActionMap
     {
-        private readonly List<InputAction> _actions;
+        private readonly InputAction[] _actions;
 
-        public InputActionMap(string name, IEnumerable<string> actionNames)
+        public InputActionMap(JsonElement map)
         {
-            this.name = name;
-            _actions = actionNames.Select(x => new InputAction(x, this)).ToList();
+            name = map.GetProperty("name").GetString();
+            _actions = map.GetProperty("actions").EnumerateArray().Select(x => new InputAction { name = x.GetProperty("name").GetString(), map = this }).ToArray();
         }
 
         public string name { get; }
@@ -41,30 +36,23 @@ namespace UnityEngine.InputSystem
 
     public class InputAction
     {
-        private readonly InputActionMap _map;
+        internal InputActionMap map;
 
-        public InputAction(string name, InputActionMap map)
-        {
-            this.name = name;
-            _map = map;
-        }
-
-        public string name { get; }
+        public string name { get; internal set; }
 
         public event Action<CallbackContext> performed;
         public event Action<CallbackContext> canceled;
 
-        // The device's part: an action only fires while its map is enabled.
         public void Perform(object value)
         {
-            if (_map.enabled)
+            if (map.enabled)
                 performed?.Invoke(new CallbackContext(value));
         }
 
         public void Cancel()
         {
-            if (_map.enabled)
-                canceled?.Invoke(new CallbackContext(null));
+            if (map.enabled)
+                canceled?.Invoke(default);
         }
 
         public readonly struct CallbackContext

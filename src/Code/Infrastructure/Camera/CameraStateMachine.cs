@@ -1,9 +1,7 @@
-using Code.Infrastructure.Generators;
 using Code.Infrastructure.StateMachine;
 
 namespace Code.Infrastructure.Camera
 {
-    [StateMachine(typeof(CameraStateMachineContext), typeof(CameraMode))]
     public class CameraStateMachine : AbstractStateMachine<CameraMode, CameraStateMachineContext>
     {
         public CameraStateMachine(CameraStateMachineContext context) : base(context)

@@ -4,7 +4,6 @@ using System.Linq;
 using Code.Infrastructure.Configs;
 using Cysharp.Threading.Tasks;
 using Reflex.Core;
-using Reflex.Injectors;
 using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
 
@@ -67,18 +66,11 @@ namespace Code.Infrastructure.SceneLoader
         public Container BuildSceneContainer(Scene scene, Action<ContainerBuilder> extraBindings)
         {
             var builder = new ContainerBuilder().SetParent(_parentContainer);
-            var roots = scene.GetRootGameObjects();
-
-            foreach (var installer in roots.SelectMany(x => x.GetComponentsInChildren<IInstaller>()))
+            foreach (var installer in scene.GetRootGameObjects().SelectMany(x => x.GetComponentsInChildren<IInstaller>()))
                 installer.InstallBindings(builder);
 
             extraBindings(builder);
-            var container = builder.Build();
-
-            foreach (var root in roots)
-                GameObjectInjector.InjectRecursive(root, container);
-
-            return container;
+            return builder.Build();
         }
     }
 }
