@@ -15,6 +15,7 @@ using Cysharp.Threading.Tasks;
 using Example;
 using UnityEditor;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -92,8 +93,9 @@ public class GameTests
     }
 
     [Fact]
-    public void FirstEnemyStateSwapsThePlayerMapForRhythmPlayAndLeavesAnUnloadedSceneAlone()
+    public void FirstEnemyStateSwapsThePlayerMapForRhythmPlayAndLoadsItsScene()
     {
+        SceneManager.RegisterScene("Assets/Scenes/RhythmPlay.unity", "[]");
         var hit = Context.InputService.GetAction(ActionMappings.RhythmPlay, "Hit");
         var hits = 0;
         hit.performed += _ => hits++;
@@ -104,6 +106,7 @@ public class GameTests
         hit.Perform(1f);
         Assert.Equal(Vector3.zero, Player.transform.position);
         Assert.Equal(1, hits);
+        Assert.True(SceneManager.GetSceneByPath("Assets/Scenes/RhythmPlay.unity").isLoaded);
     }
 
     [Fact]
@@ -180,6 +183,12 @@ public class GameTests
         Assert.All(Enumerable.Range(0, 36), i => Assert.Equal(Vector3.Dot(mesh.vertices[i], new Vector3(1, 2, 4)), mesh.uv3[i].x));
         Assert.Same(mesh, cube.GetComponent<MeshCollider>().sharedMesh);
         Assert.Equal(StaticEditorFlags.ContributeGI, GameObjectUtility.GetStaticEditorFlags(cube));
+
+        // a square sloped by 37 degrees stays square
+        var slope = new GameObject("Slope");
+        var quad = slope.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, new(0, .6f, .8f), new(1, .6f, .8f) }, triangles = new[] { 0, 2, 1, 1, 2, 3 } };
+        slope.AddComponent<CleanableSurface>().OnImportFromMapEntity(null, null);
+        Assert.Equal(quad.uv.Max(x => x.x) - quad.uv.Min(x => x.x), quad.uv.Max(x => x.y) - quad.uv.Min(x => x.y), 4);
     }
 
     [Fact]

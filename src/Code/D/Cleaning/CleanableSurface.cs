@@ -4,7 +4,9 @@ using Cysharp.Threading.Tasks;
 using Code.D.Cleaning.CleanTools;
 using TinyGoose.Tremble;
 using R3;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 using UnityEngine.Rendering;
 using Debug = UnityEngine.Debug;
@@ -112,7 +114,7 @@ namespace Code.D.Cleaning
             else
             {
                 axisU = Vector3.Cross(Vector3.up, normal).normalized;
-                axisV = Vector3.up;
+                axisV = Vector3.Cross(normal, axisU);
             }
         }
 
@@ -231,8 +233,10 @@ namespace Code.D.Cleaning
             if (meshCollider != null)
                 meshCollider.sharedMesh = sharedMesh;
 
+#if UNITY_EDITOR
             var flags = GameObjectUtility.GetStaticEditorFlags(gameObject);
             GameObjectUtility.SetStaticEditorFlags(gameObject, flags | StaticEditorFlags.ContributeGI);
+#endif
 
             Debug.Log($"[CleanableSurface] UV построен для {gameObject.name}: verts={sharedMesh.vertexCount}, tris={sharedMesh.triangles.Length / 3}");
         }
@@ -512,7 +516,9 @@ namespace Code.D.Cleaning
             mesh.RecalculateTangents();
 
             // чтобы Lightmapping StaticUV работал — генерим secondary UV set, так как не один источник 
+#if UNITY_EDITOR
             Unwrapping.GenerateSecondaryUVSet(mesh);
+#endif
         }
     }
 }

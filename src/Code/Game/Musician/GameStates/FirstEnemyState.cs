@@ -19,7 +19,7 @@ namespace Code.Game.Musician.GameStates
         public override async UniTask EnterState()
         {
             Context.InputService.EnableMap(ActionMappings.RhythmPlay);
-            await Context.SceneLoader.UnloadSceneAsync(SceneId.RhythmPlay);
+            await Context.SceneLoader.LoadSceneAsync(SceneId.RhythmPlay, _ => { });
         }
 
         public override async UniTask ExitState()
