@@ -34,7 +34,7 @@ namespace Code.Game
             
             containerBuilder.RegisterType(typeof(ConfigLocator), new[] { typeof(IConfigLocator) }, Reflex.Enums.Lifetime.Singleton,
                 Reflex.Enums.Resolution.Eager);
-            containerBuilder.RegisterType(typeof(CustomCustomSceneManager), new[] { typeof(ISceneLoader), typeof(ICustomSceneManagerInitializer), typeof(ISceneContainerManager) },
+            containerBuilder.RegisterType(typeof(CustomSceneManager), new[] { typeof(ISceneLoader), typeof(ICustomSceneManagerInitializer), typeof(ISceneContainerManager) },
                 Reflex.Enums.Lifetime.Singleton, Reflex.Enums.Resolution.Eager);
             containerBuilder.RegisterType(typeof(InputService), new[] { typeof(IInputService), typeof(IInputServiceInitializer) },
                 Reflex.Enums.Lifetime.Singleton, Reflex.Enums.Resolution.Eager);

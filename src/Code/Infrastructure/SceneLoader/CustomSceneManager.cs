@@ -25,14 +25,14 @@ namespace Code.Infrastructure.SceneLoader
         Container BuildSceneContainer(Scene scene, Action<ContainerBuilder> extraBindings);
     }
 
-    public class CustomCustomSceneManager : ISceneLoader, ICustomSceneManagerInitializer, ISceneContainerManager
+    public class CustomSceneManager : ISceneLoader, ICustomSceneManagerInitializer, ISceneContainerManager
     {
         private readonly IConfigLocator _configLocator;
         private readonly Container _parentContainer;
         private readonly Dictionary<SceneId, Container> _sceneContainers = new();
         private string[] _scenePaths;
 
-        public CustomCustomSceneManager(IConfigLocator configLocator, Container parentContainer)
+        public CustomSceneManager(IConfigLocator configLocator, Container parentContainer)
         {
             _configLocator = configLocator;
             _parentContainer = parentContainer;
