@@ -19,7 +19,7 @@ namespace Code.Game
     public class PapaInstaller : MonoBehaviour, IInstaller
     {
         private Loading _ui2CamLoading;
-        private Container _thatRightContainer;
+        private Container _container;
         private Canvas _canvas;
 
         public void InstallBindings(ContainerBuilder containerBuilder)
@@ -79,16 +79,16 @@ namespace Code.Game
         {
             _ui2CamLoading = new Loading(2, () =>
             {
-                var camera = _thatRightContainer.Resolve<CameraStateMachineContext>().cameraLoadedData.Camera;
-                _thatRightContainer.Resolve<IUIFactoryInitializer>().SetCanvasCamera(camera);
+                var camera = _container.Resolve<CameraStateMachineContext>().cameraLoadedData.Camera;
+                _container.Resolve<IUIFactoryInitializer>().SetCanvasCamera(camera);
             });
         }
 
         private void Bootstrap(Container container)
         {
-            _thatRightContainer = container;
+            _container = container;
 
-            new Loading(0, () => EssentialLoadEnded(_thatRightContainer))
+            new Loading(0, () => EssentialLoadEnded(_container))
                 .AttachProcess(container.Resolve<ICustomSceneManagerInitializer>().LoadConfigs)
                 .AttachProcess(container.Resolve<IInputServiceInitializer>().LoadConfigs)
                 .AttachProcess(InitializeCamera)
@@ -109,10 +109,10 @@ namespace Code.Game
 
         private async UniTask InitializeCamera()
         {
-            var cameraFactory = _thatRightContainer.Resolve<ICameraFactory>();
+            var cameraFactory = _container.Resolve<ICameraFactory>();
             var cameraLoadedData = await cameraFactory.CreateCameraStateMachine();
-            _thatRightContainer.Resolve<CameraStateMachineContext>().cameraLoadedData = cameraLoadedData;
-            var stateMachine = _thatRightContainer.Resolve<CameraStateMachine>();
+            _container.Resolve<CameraStateMachineContext>().cameraLoadedData = cameraLoadedData;
+            var stateMachine = _container.Resolve<CameraStateMachine>();
             await stateMachine.SwitchState(CameraMode.None);
             cameraFactory.CreateCameraStateMachineRunner(stateMachine);
 
@@ -124,7 +124,7 @@ namespace Code.Game
 
         private async UniTask InitializeUIFactory()
         {
-            var uiFactory = _thatRightContainer.Resolve<IUIFactoryInitializer>();
+            var uiFactory = _container.Resolve<IUIFactoryInitializer>();
             await uiFactory.LoadConfigs();
             uiFactory.SetCanvas(_canvas);
 
