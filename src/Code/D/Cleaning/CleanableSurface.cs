@@ -52,7 +52,7 @@ namespace Code.D.Cleaning
             _maskRT.Create();
             Graphics.Blit(Texture2D.whiteTexture, _maskRT);
 
-            // Calculation RT en without needed depth
+            // Calculation RT, no depth needed
             _calcRT = new RenderTexture(CalcResolution, CalcResolution, 0, RenderTextureFormat.ARGB32);
             _calcRT.Create();
 
@@ -102,8 +102,8 @@ namespace Code.D.Cleaning
         }
 
 
-        // axisU idea example up cross normal, for right parsing and easiness. If normal straight up, axisU = Right
-        // Apply:: axisV == cross(normal, axisU). Positive straight up.
+        // axisU = cross(up, normal): horizontal along the surface. If the normal is straight up, axisU = right
+        // axisV = cross(normal, axisU): up along the surface.
         private static void ComputeTangentBasis(Vector3 normal, out Vector3 axisU, out Vector3 axisV)
         {
             if (Mathf.Abs(normal.y) > FlatNormalThreshold)
@@ -118,7 +118,7 @@ namespace Code.D.Cleaning
             }
         }
 
-        // Not using coroutes, there's native delay from game-logic compared to mouse input
+        // Not using coroutines, there's native delay from game-logic compared to mouse input
         // Also calculations can be prevented when clicking to the air (from widget the often calls)
         private async UniTask CalculateCleanPercentage()
         {
@@ -147,12 +147,12 @@ namespace Code.D.Cleaning
 
 
             float maxValue = (count / 4) * 255f;
-            float progress = 1f - (whiteSum / maxValue); /*4x perf op+- (/4) then dirtied(255 equals 1) be progress*/
+            float progress = 1f - (whiteSum / maxValue); /* one red byte per pixel; 255 is fully dirty */
 
             if (Mathf.Abs(progress - CleanProgress.CurrentValue) > 0.01f)
                 CleanProgress.Value = progress;
 
-            // Cleaned status and master-event down:
+            // Cleaned once past the threshold:
             if (CleanProgress.CurrentValue >= cleanedThreshold && !Cleaned.CurrentValue)
                 AssumedAsCleaned();
 
@@ -356,7 +356,7 @@ namespace Code.D.Cleaning
             }
 
 
-            // Assemble each parent block from a list of triangle indexes
+            // Number the islands: one per union root
             var triIsland = new int[triCount];
             var rootToIsland = new Dictionary<int, int>();
 
@@ -443,17 +443,17 @@ namespace Code.D.Cleaning
                 subIndices[i] = new List<int>();
 
 
-            // Новые треугольники, одна группа вершин на исходный треугольник — никаких общих May-вершин.
+            // Новые треугольники, одна группа вершин на исходный треугольник — никаких общих вершин.
             for (int t = 0; t < triCount; t++)
             {
                 int island = triIsland[t];
-                int totalI0 = triOrigVert[t * 3];
-                int totalI1 = triOrigVert[t * 3 + 1];
-                int totalI2 = triOrigVert[t * 3 + 2];
+                int origI0 = triOrigVert[t * 3];
+                int origI1 = triOrigVert[t * 3 + 1];
+                int origI2 = triOrigVert[t * 3 + 2];
 
-                var p0 = origVertices[totalI0];
-                var p1 = origVertices[totalI1];
-                var p2 = origVertices[totalI2];
+                var p0 = origVertices[origI0];
+                var p1 = origVertices[origI1];
+                var p2 = origVertices[origI2];
 
                 // UV = позиция tangent-basis, отмасштабированная под ячейку, блоков
                 var uv0 = MapAtlas(p0, island);
@@ -466,17 +466,17 @@ namespace Code.D.Cleaning
                 outVertices.Add(p1);
                 outVertices.Add(p2);
 
-                outNormals.Add(hasOrigNormals ? origNormals[totalI0] : triNormal[t]);
-                outNormals.Add(hasOrigNormals ? origNormals[totalI1] : triNormal[t]);
-                outNormals.Add(hasOrigNormals ? origNormals[totalI2] : triNormal[t]);
+                outNormals.Add(hasOrigNormals ? origNormals[origI0] : triNormal[t]);
+                outNormals.Add(hasOrigNormals ? origNormals[origI1] : triNormal[t]);
+                outNormals.Add(hasOrigNormals ? origNormals[origI2] : triNormal[t]);
 
                 outUv0.Add(uv0);
                 outUv0.Add(uv1);
                 outUv0.Add(uv2);
 
-                outUv1.Add(hasOrigUvs ? origUvs[totalI0] : Vector2.zero);
-                outUv1.Add(hasOrigUvs ? origUvs[totalI1] : Vector2.zero);
-                outUv1.Add(hasOrigUvs ? origUvs[totalI2] : Vector2.zero);
+                outUv1.Add(hasOrigUvs ? origUvs[origI0] : Vector2.zero);
+                outUv1.Add(hasOrigUvs ? origUvs[origI1] : Vector2.zero);
+                outUv1.Add(hasOrigUvs ? origUvs[origI2] : Vector2.zero);
 
                 int subIdx = triSubMesh[t];
                 subIndices[subIdx].Add(baseIdx);
@@ -498,7 +498,7 @@ namespace Code.D.Cleaning
 
 
             mesh.Clear();
-            // Index format type, engine card main pipes that's 65.535 vertices limit
+            // 16-bit indices reach only 65,535 vertices
             mesh.indexFormat = outVertices.Count > 65000 ? IndexFormat.UInt32 : IndexFormat.UInt16;
             mesh.SetVertices(outVertices);
             mesh.SetNormals(outNormals);
@@ -511,7 +511,7 @@ namespace Code.D.Cleaning
 
             mesh.RecalculateBounds();
             if (!hasOrigNormals)
-                mesh.RecalculateNormals(); // normals by deltas only when NO given
+                mesh.RecalculateNormals(); // only when the mesh had no normals
 
             mesh.RecalculateTangents();
 
