@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using System.Linq;
 using Code.D.Cleaning.CleanTools;
-using Code.D.Cleaning.UI;
 using Code.D.Player;
-using Code.Game.Gameplay.Player;
 using Code.Game.Gameplay.Player.Factory;
 using Code.Infrastructure.App;
 using Code.Infrastructure.Camera;
@@ -37,7 +34,6 @@ namespace Code.Game.TestingLevel
             await Context.Camera.SwitchState(CameraMode.Cleaner);
 
             var panel = await Context.UIFactory.LoadPanel(UIPanelType.Cleaning);
-            var cleaningPanel = (CleaningPanel)panel;
 
             SingleConfig<PlayerFactorySettings> factoryConfig = new SingleConfig<PlayerFactorySettings>();
             MultipleConfig<CleanToolConfig> cleanToolsConfigs = new MultipleConfig<CleanToolConfig>();
@@ -48,13 +44,11 @@ namespace Code.Game.TestingLevel
             GameObject player = await factory.CreatePlayer();
 
             KinematicCharacterMotor playerKinematicCharacterMotor = player.GetComponent<KinematicCharacterMotor>();
-            PlayerMovementController playerMovementController = player.GetComponent<PlayerMovementController>();
             PlayerEquipment playerEquipment = player.GetComponent<PlayerEquipment>();
 
-            CleanToolConfig[] configs = cleanToolsConfigs.Configs.ToArray();
             List<CleanTool> cleanTools = new List<CleanTool>();
 
-            foreach (CleanToolConfig config in configs)
+            foreach (CleanToolConfig config in cleanToolsConfigs.Configs)
             {
                 if (config.ToolType == CleanToolType.Tryapka)
                 {
@@ -69,7 +63,7 @@ namespace Code.Game.TestingLevel
                 .RegisterValue(cleanTools)
                 .RegisterValue(factory, new[] { typeof(IPlayerFactory) }));
 
-            GameObjectInjector.InjectRecursive(cleaningPanel.gameObject, levelContainer);
+            GameObjectInjector.InjectRecursive(panel.gameObject, levelContainer);
         }
 
         public override async UniTask ExitState()
