@@ -7,22 +7,22 @@ namespace Code.D.Cleaning
     {
         public ReactiveProperty<bool> LevelCleaned { get; } = new();
 
-        private System.IDisposable _surfaces;
+        private System.IDisposable _subscriptions;
 
         private System.Collections.Generic.List<Cleanable> _cleanableSurfaces = new();
 
 
         public CleaningService(Cleanable[] cleanableSurfaces)
         {
-            var surfacesBuilder = new DisposableBuilder();
+            var subscriptionsBuilder = new DisposableBuilder();
 
-            foreach (var cleanableAsset in cleanableSurfaces)
+            foreach (var cleanable in cleanableSurfaces)
             {
-                _cleanableSurfaces.Add(cleanableAsset);
-                surfacesBuilder.Add(cleanableAsset.Cleaned.Subscribe(x => { CheckProgress(cleanableAsset); }));
+                _cleanableSurfaces.Add(cleanable);
+                subscriptionsBuilder.Add(cleanable.Cleaned.Subscribe(x => { CheckProgress(cleanable); }));
             }
 
-            _surfaces = surfacesBuilder.Build();
+            _subscriptions = subscriptionsBuilder.Build();
         }
 
 
@@ -49,6 +49,6 @@ namespace Code.D.Cleaning
         
 
         public void Dispose()
-            => _surfaces?.Dispose();
+            => _subscriptions?.Dispose();
     }
 }

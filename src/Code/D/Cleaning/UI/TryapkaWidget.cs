@@ -30,12 +30,12 @@ namespace Code.D.Cleaning.UI
         void Construct(List<CleanTool> cleanTools)
         {
             Debug.Log("InjectingWidget");
-            var tryapkaClean = cleanTools.SingleOrDefault(x => x.ToolType == CleanToolType.Tryapka);
+            var tryapka = cleanTools.SingleOrDefault(x => x.ToolType == CleanToolType.Tryapka);
 
-            if (tryapkaClean == null)
+            if (tryapka == null)
                 return;
 
-            _disposable = tryapkaClean.CurrentDirtiness.Subscribe(SetToolDirtiness);
+            _disposable = tryapka.CurrentDirtiness.Subscribe(SetToolDirtiness);
         }
 
         void OnDestroy()
