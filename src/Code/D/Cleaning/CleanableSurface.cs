@@ -70,12 +70,12 @@ namespace Code.D.Cleaning
             if (Cleaned.CurrentValue)
                 return;
 
-            // === Position UV for DecalPainter ===
+            // === Position UV for BrushPainter ===
             var uv = hit.textureCoord;
 
             // === Angle from the wide direction of the mop ===
-            var playerToHit = (playerCamera.position - hit.point);
-            var toolWideAxis = Vector3.ProjectOnPlane(playerToHit, hit.normal);
+            var hitToPlayer = playerCamera.position - hit.point;
+            var toolWideAxis = Vector3.ProjectOnPlane(hitToPlayer, hit.normal);
             if (toolWideAxis.sqrMagnitude < 1e-4f)
                 toolWideAxis = Vector3.ProjectOnPlane(playerCamera.up, hit.normal);
 
