@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Code.D.Cleaning.CleanTools;
-using Code.D.Player;
 using Code.Game.Gameplay.Player.Factory;
 using Code.Infrastructure.App;
 using Code.Infrastructure.Camera;
@@ -44,7 +43,6 @@ namespace Code.Game.TestingLevel
             GameObject player = await factory.CreatePlayer();
 
             KinematicCharacterMotor playerKinematicCharacterMotor = player.GetComponent<KinematicCharacterMotor>();
-            PlayerEquipment playerEquipment = player.GetComponent<PlayerEquipment>();
 
             List<CleanTool> cleanTools = new List<CleanTool>();
 
